@@ -62,7 +62,7 @@ namespace Renlera.QP.Update.CheckVersion
 				EUSC euscItem=OldConfig2NewConfig.GetEUSCInstance(EuscPath);
 				
 				string MajorSysPath=null;
-				SystemInfos[] SysArray=new SystemInfos[1];
+				SystemInfos[] SysArray=new SystemInfos[euscItem.System.Length];
 
 				//第一次运行
 				if(euscItem.LastUpdateSystem.SystemName==null || euscItem.LastUpdateSystem.SystemName.Length==0)
@@ -90,7 +90,7 @@ namespace Renlera.QP.Update.CheckVersion
 				// A last-updated name that matches no listed system leaves MajorSysPath null, so
 				// null is returned.
 				if(MajorSysPath!=null)
-					SysArray[0]=OldConfig2NewConfig.GetSystemInfosInstance(MajorSysPath);
+					SysArray[item.CurrentSystemIndex]=OldConfig2NewConfig.GetSystemInfosInstance(MajorSysPath);
 				else
 					return null;
 				item.EuscInfo=euscItem;

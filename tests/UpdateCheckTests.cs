@@ -41,6 +41,17 @@ namespace Renlera.QP.Update.CheckVersion.Tests
 		}
 
 		[Fact]
+		public void NewConfigAnswersForALastUpdatedSystemListedSecond()
+		{
+			string home=Home();
+			NewConfig(home,"QF",InstallNew(home,"QE","2.0.0.0"),InstallNew(home,"QF","3.0.0.0"));
+			Publish("QE","2.0.0.0");
+			Publish("QF","3.1.0.0");
+			Assert.Equal("3.0.0.0",VersionFactory.NewInstance().GetMajorSysCurVersion());
+			Assert.True(VersionFactory.NewInstance().IsNeedUpdate());
+		}
+
+		[Fact]
 		public void AFailedDownloadThrowsNamingTheFileAndTheCode()
 		{
 			string home=Home();
