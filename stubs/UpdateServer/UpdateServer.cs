@@ -27,26 +27,10 @@ namespace Renlera.QP.Update.Stubs
 			thread.Start();
 		}
 
-		public void Stop()
-		{
-			listener.Close();
-		}
-
 		private void Serve()
 		{
 			while(true)
-			{
-				HttpListenerContext context;
-				try
-				{
-					context=listener.GetContext();
-				}
-				catch(Exception)
-				{
-					return;//stopped
-				}
-				Answer(context);
-			}
+				Answer(listener.GetContext());
 		}
 
 		/// <summary>
