@@ -35,7 +35,7 @@ namespace Renlera.QP.Update.CheckVersion
         /// <returns>bool</returns>
         public bool IsNeedUpdate()
         {
-            bool needUpdate = true;
+            bool needUpdate = false;
 
             // 1、当升级的配置文件没有时，说明该系统未采用该升级中心进行升级
             if (!File.Exists(eusConfigPath)) return true;
@@ -48,8 +48,8 @@ namespace Renlera.QP.Update.CheckVersion
             curVer = this.GetMajorSysCurVersion();
             if (curVer.CompareTo("1.0.0.0") == 0) return true;
 
-            if (latestVer.CompareTo(curVer) > 0) needUpdate = true;
-            else if (latestVer.CompareTo(curVer) == 0) needUpdate = false;
+            if (new Version(latestVer).CompareTo(new Version(curVer)) > 0) needUpdate = true;
+            else if (new Version(latestVer).CompareTo(new Version(curVer)) == 0) needUpdate = false;
             
             return needUpdate;
         }

@@ -73,9 +73,9 @@ namespace Renlera.QP.Update.CheckVersion
 			bool retValue=false;
 			if(curVer.CompareTo("1.0.0.0")==0) 
 				return true;
-			if(lastedVer.CompareTo(curVer)>0)
+			if(new Version(lastedVer).CompareTo(new Version(curVer))>0)
 				retValue=true;
-			else if(lastedVer.CompareTo(curVer)==0)
+			else if(new Version(lastedVer).CompareTo(new Version(curVer))==0)
 				retValue=false;//相同不提示
 			return retValue;
 		}

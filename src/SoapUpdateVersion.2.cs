@@ -37,7 +37,7 @@ namespace Renlera.QP.Update.CheckVersion
             lastVer = GetMajorSysLastedVersion();
 
             // 比较二者大小
-            if (curVer.CompareTo(lastVer) < 0) needUpdate = true;
+            if (new Version(curVer).CompareTo(new Version(lastVer)) < 0) needUpdate = true;
             else needUpdate = false;
             return needUpdate;
         }
@@ -62,11 +62,11 @@ namespace Renlera.QP.Update.CheckVersion
             // 获取返回值
             RegistryKey localMachine = Registry.LocalMachine;
             RegistryKey software = localMachine.OpenSubKey("Software");
-            RegistryKey renlera = software.OpenSubKey("Renlera");
-            RegistryKey client = renlera.OpenSubKey("QuickPass");
-            RegistryKey common = client.OpenSubKey("Common");
+            RegistryKey renlera = software?.OpenSubKey("Renlera");
+            RegistryKey client = renlera?.OpenSubKey("QuickPass");
+            RegistryKey common = client?.OpenSubKey("Common");
             // The Update key is opened under QuickPass, not under Common.
-            RegistryKey update = client.OpenSubKey("Update");
+            RegistryKey update = client?.OpenSubKey("Update");
 
             try
             {
@@ -93,6 +93,7 @@ namespace Renlera.QP.Update.CheckVersion
             RegistryKey client = renlera.OpenSubKey("QuickPass");
             RegistryKey common = client.OpenSubKey("Common");
             string uRL = common.GetValue("RenleraServer").ToString();
+            if (!uRL.EndsWith("/")) uRL += "/";
             uRL = uRL.Substring(0, uRL.IndexOf("/", uRL.IndexOf("/", uRL.IndexOf("/") + 1) + 1)) + "/Update/fileinfo.xml";
 
             // 从服务端获取更新列表信息
@@ -112,10 +113,10 @@ namespace Renlera.QP.Update.CheckVersion
 
             // 获取最新版本
             DataTable versionTable = ds.Tables[0];
-            // The maximum "Version" of the first table is chosen by string comparison. If the
+            // The maximum "Version" of the first table is chosen by version number. If the
             // table has no rows, an empty string is returned.
             for (int i = versionTable.Rows.Count - 1; i >= 0; i--)
-                if (versionTable.Rows[i]["Version"].ToString().CompareTo(ret) > 0)
+                if (ret.Length == 0 || new Version(versionTable.Rows[i]["Version"].ToString()).CompareTo(new Version(ret)) > 0)
                     ret = versionTable.Rows[i]["Version"].ToString();
 
             return ret;

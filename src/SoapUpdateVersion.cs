@@ -22,7 +22,7 @@ namespace Renlera.QP.Update.CheckVersion
 		public bool IsNeedUpdate()
 		{
 			// A missing local version returns true before any server request. Otherwise an update
-			// is needed only when the local version sorts below the server's highest.
+			// is needed only when the local version is below the server's highest.
 			bool retValue;
 
 			string currentVersion=string.Empty;
@@ -33,7 +33,7 @@ namespace Renlera.QP.Update.CheckVersion
 				return true;//不存在 则返回true
 			
 			lastedVersion=GetMajorSysLastedVersion();
-			if(currentVersion.CompareTo(lastedVersion)<0)
+			if(new Version(currentVersion).CompareTo(new Version(lastedVersion))<0)
 				retValue=true;
 			else 
 				retValue=false;
@@ -61,10 +61,10 @@ namespace Renlera.QP.Update.CheckVersion
 			string curVersion=string.Empty;
 
 			RegistryKey LM=Registry.LocalMachine.OpenSubKey("Software");
-			RegistryKey ep=LM.OpenSubKey("Renlera");
-			RegistryKey qp=ep.OpenSubKey("QuickPass");
-			RegistryKey common=qp.OpenSubKey("Common");
-			RegistryKey update=qp.OpenSubKey("Update");
+			RegistryKey ep=LM?.OpenSubKey("Renlera");
+			RegistryKey qp=ep?.OpenSubKey("QuickPass");
+			RegistryKey common=qp?.OpenSubKey("Common");
+			RegistryKey update=qp?.OpenSubKey("Update");
 
 			try
 			{
@@ -96,6 +96,8 @@ namespace Renlera.QP.Update.CheckVersion
 			filePath=common.GetValue("RenleraServer").ToString();
 
 			//剔出http://ip:port/（可能包含应用名）
+			if(!filePath.EndsWith("/"))
+				filePath+="/";
 			int nPos=filePath.IndexOf("/",filePath.IndexOf("/",filePath.IndexOf("/")+1)+1);
 			filePath=filePath.Substring(0,nPos) + @"/" + @"Update/fileinfo.xml";
 
@@ -110,7 +112,7 @@ namespace Renlera.QP.Update.CheckVersion
 			DataTable xmlTable=SourceSet.Tables[0];
 			for(int i=xmlTable.Rows.Count-1;i >=0;i--)
 			{	
-				if(xmlTable.Rows[i]["Version"].ToString().CompareTo(lastedVersion) >0)
+				if(lastedVersion.Length==0 || new Version(xmlTable.Rows[i]["Version"].ToString()).CompareTo(new Version(lastedVersion)) >0)
 					lastedVersion=xmlTable.Rows[i]["Version"].ToString();
 			}
 

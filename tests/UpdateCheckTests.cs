@@ -21,6 +21,9 @@ namespace Renlera.QP.Update.CheckVersion.Tests
 			Assert.True(VersionFactory.NewInstance(home).IsNeedUpdate());//the config that the last EUSVersion set
 			Publish("QA","2.0.0.0");
 			Assert.False(VersionFactory.NewInstance().IsNeedUpdate());
+			OldConfig(home,"",InstallOld(home,"QA","1.9.0.0"));
+			Publish("QA","1.10.0.0");
+			Assert.True(VersionFactory.NewInstance().IsNeedUpdate());//compared by number, not as text
 
 			OldConfig(home,"",InstallOld(home,"QB","2.0.0.0","C01"));
 			Publish("QB","2.0.0.0");
@@ -72,6 +75,10 @@ namespace Renlera.QP.Update.CheckVersion.Tests
 			Assert.True(VersionFactory.NewInstance().IsNeedUpdate());
 			QuickPassKey("Update").SetValue("curVersion","4.1.3.0");
 			Assert.False(VersionFactory.NewInstance().IsNeedUpdate());
+			Write(ServerRoot+"/Update/fileinfo.xml","<FileInfo><File><Name>a.dll</Name><Version>1.10.0.0</Version></File>"
+				+"<File><Name>b.dll</Name><Version>1.9.0.0</Version></File></FileInfo>");
+			QuickPassKey("Update").SetValue("curVersion","1.9.0.0");
+			Assert.True(VersionFactory.NewInstance().IsNeedUpdate());//the highest and the comparison by number
 
 			QuickPassKey("Common").SetValue("RenleraServer","no server");
 			QuickPassKey("Update").DeleteValue("curVersion");
