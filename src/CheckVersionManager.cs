@@ -15,29 +15,23 @@ namespace Renlera.QP.Update.CheckVersion
 		/// </summary>
 		public object[] IsNeedUpdating()
 		{
-			object[] bRet=null;
-			IVersion version=null;
-			version=VersionFactory.NewInstance();
+			IVersion version=VersionFactory.NewInstance();
 			if(version == null)
 			{
-				// Set here, since the factory returns SoapUpdateVersion whenever QPUpdate_Home is
+				// QPUpdate_Home is set here: the factory returns SoapUpdateVersion whenever it is
 				// unset.
 				string path=Environment.GetEnvironmentVariable("QPUpdate_Home");
 				if(!path.EndsWith(@"\"))
 					path+=@"\";
 				path+="EUS.exe";
-				object[] bRet1 = {true, path};
-				bRet=bRet1;
-				return bRet;
+				return new object[]{true, path};
 			}
 			else
 			{
-				bool isUpdated=version.IsNeedUpdate();
+				bool needUpdate=version.IsNeedUpdate();
 				string EUSPath=version.GetEUSPath();
 
-				object[] bRet2 = {isUpdated, EUSPath};
-				bRet=bRet2;
-				return bRet;
+				return new object[]{needUpdate, EUSPath};
 			}
 		}
 	}
