@@ -27,10 +27,7 @@ namespace Renlera.QP.Update.CheckVersion
 			string majorSysName=string.Empty ;
 
 			if(IsOldEUSVersion())
-			{
-				version=new SoapUpdateVersion();
-				return version;
-			}
+				return new SoapUpdateVersion();
 
 			if(!UpdateCommomMethod.IsNewFormatConfig())
 			{
@@ -52,7 +49,7 @@ namespace Renlera.QP.Update.CheckVersion
 				majorSysName=listNode.Item(0).Attributes.Item(0).InnerText;
 			}
 			else if(count >1)
-				majorSysName=UpdateConfigManager.GetLastTimeUpdateObjectName(configXML);;
+				majorSysName=UpdateConfigManager.GetLastTimeUpdateObjectName(configXML);
 			version=new EUSVersion(UpdateConfigManager.GetUpdateConfigItem(configXML,majorSysName)) ;
 			}
 			else
@@ -107,15 +104,12 @@ namespace Renlera.QP.Update.CheckVersion
 		/// </summary>
 		public static IVersion NewInstance(string productInstallPath)
 		{
-			IVersion version=null;
-			version=new EUSVersion(UpdateDefinition.config);
-			return version;
+			return new EUSVersion(UpdateDefinition.config);
 		}
 
 		private static bool IsOldEUSVersion()
 		{
-			string eusHome=null;
-			eusHome=Environment.GetEnvironmentVariable("QPUpdate_Home");
+			string eusHome=Environment.GetEnvironmentVariable("QPUpdate_Home");
 			if(eusHome==null)
 				return true;
 			return false;
@@ -126,8 +120,7 @@ namespace Renlera.QP.Update.CheckVersion
 		/// </summary>
 		private static string EUSCInstallPath()
 		{
-			string euscPath=string.Empty;
-			euscPath=Environment.GetEnvironmentVariable("QPUpdate_Home");
+			string euscPath=Environment.GetEnvironmentVariable("QPUpdate_Home");
 			if(!euscPath.EndsWith(@"\"))
 				euscPath+=@"\";
 			return euscPath;
