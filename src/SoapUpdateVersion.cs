@@ -60,10 +60,9 @@ namespace Renlera.QP.Update.CheckVersion
 		{
 			string curVersion=string.Empty;
 
-			RegistryKey LM=Registry.LocalMachine.OpenSubKey("Software");
-			RegistryKey ep=LM?.OpenSubKey("Renlera");
-			RegistryKey qp=ep?.OpenSubKey("QuickPass");
-			RegistryKey common=qp?.OpenSubKey("Common");
+			RegistryKey software=Registry.LocalMachine.OpenSubKey("Software");
+			RegistryKey renlera=software?.OpenSubKey("Renlera");
+			RegistryKey qp=renlera?.OpenSubKey("QuickPass");
 			RegistryKey update=qp?.OpenSubKey("Update");
 
 			try
@@ -89,9 +88,9 @@ namespace Renlera.QP.Update.CheckVersion
 			string lastedVersion=string.Empty;
 			string filePath=string.Empty;
 
-			RegistryKey LM=Registry.LocalMachine.OpenSubKey("Software");
-			RegistryKey ep=LM.OpenSubKey("Renlera");
-			RegistryKey qp=ep.OpenSubKey("QuickPass");
+			RegistryKey software=Registry.LocalMachine.OpenSubKey("Software");
+			RegistryKey renlera=software.OpenSubKey("Renlera");
+			RegistryKey qp=renlera.OpenSubKey("QuickPass");
 			RegistryKey common=qp.OpenSubKey("Common");
 			filePath=common.GetValue("RenleraServer").ToString();
 
@@ -102,8 +101,8 @@ namespace Renlera.QP.Update.CheckVersion
 			filePath=filePath.Substring(0,nPos) + @"/" + @"Update/fileinfo.xml";
 
 			//下载文件
-			WebRequest CatalogURL=WebRequest.Create(filePath);
-			Stream CatalogStream=CatalogURL.GetResponse().GetResponseStream();
+			WebRequest CatalogRequest=WebRequest.Create(filePath);
+			Stream CatalogStream=CatalogRequest.GetResponse().GetResponseStream();
 			DataSet SourceSet=new DataSet();
 			SourceSet.ReadXml(CatalogStream,XmlReadMode.Auto);
 			CatalogStream.Close();
